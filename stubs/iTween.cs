@@ -50,7 +50,7 @@ public class iTween : MonoBehaviour
 		}
 		else
 		{
-			renderer.material.color = Color.Lerp(fromColor, toColor, k);
+			renderer.material.color = k < 1 ? Color.Lerp(fromColor, toColor, k) : toColor;
 		}
 	}
 }
