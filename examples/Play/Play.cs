@@ -83,7 +83,7 @@ public static class Play
 		return new AudioClip { name = name, length = length };
 	}
 
-	static void Camera()
+	static void MainCamera()
 	{
 		GameObject camera = Make("Main Camera", 0, 0);
 		camera.tag = "MainCamera";
@@ -102,7 +102,7 @@ public static class Play
 
 	static void StartScreen()
 	{
-		Camera();
+		MainCamera();
 		Make("BGM", 0, 0).AddComponent<BGMPlayer>().bgmClips = new AudioClip[] { Clip("Title Theme", 3), Clip("Battle Theme", 4) };
 		GameObject background = Make("Background", 0, 0);
 		background.AddComponent<SpriteRenderer>();
@@ -151,7 +151,7 @@ public static class Play
 
 	static void Game()
 	{
-		Camera();
+		MainCamera();
 		BGUVScroller scroller = Make("Background", 0, 0).AddComponent<BGUVScroller>();
 		scroller.gameObject.AddComponent<SpriteRenderer>();
 		scroller.scrollTarget = scroller.gameObject;
@@ -208,7 +208,7 @@ public static class Play
 
 	static void Prototype()
 	{
-		Camera();
+		MainCamera();
 		GameObject bullet = Sprite("Bullet", 0, 0, "Untagged", 0.2f, 0.4f);
 		bullet.layer = 8;
 		bullet.AddComponent<MoveBullet>().destroyHeight = 6;
