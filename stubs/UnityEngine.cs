@@ -426,14 +426,14 @@ namespace UnityEngine
 		{
 			if(level >= 0) Load();
 			frame++;
-			foreach(MonoBehaviour b in Behaviours()) if(!b.started && Live(b))
+			foreach(MonoBehaviour b in Active<MonoBehaviour>()) if(!b.started && Live(b))
 			{
 				b.started = true;
 				b.Call("Start");
 			}
 			Triggers();
 			Mouse();
-			foreach(MonoBehaviour b in Behaviours()) if(b.started && Live(b)) b.Call("Update");
+			foreach(MonoBehaviour b in Active<MonoBehaviour>()) if(b.started && Live(b)) b.Call("Update");
 			foreach(Invocation i in invokes.ToArray()) if(invokes.Contains(i) && Time.time >= i.next - 1e-4f)
 			{
 				i.next += i.repeat;
@@ -452,12 +452,12 @@ namespace UnityEngine
 			levels[level]();
 			level = -1;
 			building = false;
-			foreach(MonoBehaviour b in Behaviours()) if(!b.awoken && Live(b)) b.Enable(true);
+			foreach(MonoBehaviour b in Active<MonoBehaviour>()) if(!b.awoken && Live(b)) b.Enable(true);
 		}
 
-		static MonoBehaviour[] Behaviours() { return scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray(); }
+		// The components of type T on the scene's active objects, in creation order
+		static T[] Active<T>() { return scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray(); }
 		static bool Live(Component c) { return c.gameObject.live && c.gameObject.activeInHierarchy; }
-		static BoxCollider2D[] Colliders() { return scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider2D>()).ToArray(); }
 
 		static bool Hit(BoxCollider2D a, Vector3 q, float width, float height)
 		{
@@ -467,7 +467,7 @@ namespace UnityEngine
 
 		static void Triggers()
 		{
-			BoxCollider2D[] all = Colliders();
+			BoxCollider2D[] all = Active<BoxCollider2D>();
 			var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 			for(int i = 0; i < all.Length; i++)
 			{
@@ -490,7 +490,7 @@ namespace UnityEngine
 			Camera cam = Camera.main;
 			if(cam == null) return;
 			Vector3 p = cam.ScreenToWorldPoint(pointer);
-			GameObject hit = Colliders().Where(c => Hit(c, p, 0, 0)).Select(c => c.gameObject).FirstOrDefault();
+			GameObject hit = Active<BoxCollider2D>().Where(c => Hit(c, p, 0, 0)).Select(c => c.gameObject).FirstOrDefault();
 			if(over != hit && over != null) over.Send("OnMouseExit");
 			over = hit;
 			if(hit != null) hit.Send("OnMouseOver");
