@@ -228,6 +228,9 @@ public class JobTests
 		Host.Frames(0.6f);
 		Assert.True(coin.position.y < y);
 		Assert.False(effect.gameObject.activeSelf);
+		for(int i = 0; i < 4; i++) Take("Enemy", -2, 6);
+		Assert.Same(enemy.gameObject, Take("Enemy", 2, 6));
+		Assert.Equal(Color.white, enemy.GetComponent<SpriteRenderer>().color);
 	}
 
 	[Fact]
